@@ -119,7 +119,11 @@ namespace Library.Common
         Special,
         WebDigData,
         Order,
-        Hotel
+        Hotel,
+        Db1,
+        OfflineWebsite,
+        BOSSDATABASE,
+        WeldaVia_Boss_Order
     }
 
     /// <summary>
@@ -128,16 +132,16 @@ namespace Library.Common
     public enum CompareType
     {
         /// <summary>
-        /// Equals comes first, so an unset CompareType means an equality test.
+        /// Equal comes first, so an unset CompareType means an equality test.
         /// </summary>
-        Equals,
-        NotEquals,
-        Greater,
-        EqualOrGreater,
-        Lesser,
-        EqualOrLesser,
-        StartWith,
-        EndWith,
+        Equal,
+        NotEqual,
+        GreaterThan,
+        GreaterThanEqual,
+        LessThan,
+        LessThanEqual,
+        StartsWith,
+        EndsWith,
         Contains
     }
 }

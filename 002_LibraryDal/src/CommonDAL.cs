@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using Library.Common;
 using Library.DBUtility;
+using Library.Model;
 
 namespace Library.Dal
 {
@@ -1282,7 +1283,7 @@ namespace Library.Dal
             }
 
             
-            InsLogDal.InsertLog(user, RequestHelper.GetIpAddress(), table,
+            InsLogDal.InsertLog(user, CommonHelper.GetClientIpAddress(), table,
                 opStr, string.Format("SQL:{0},PARAMS:{1}", sql, GetParamterValues(parameters)));
         }
 

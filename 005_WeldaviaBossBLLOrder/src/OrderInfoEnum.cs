@@ -218,4 +218,63 @@ namespace Weldavia.Boss.BLL.Order
         /// </summary>
         True = 19,
     }
+
+    /// <summary>
+    /// 收款结算类型
+    /// </summary>
+    public enum BalanceType
+    {
+        /// <summary>
+        /// 支付
+        /// </summary>
+        Pay = 1,
+        /// <summary>
+        /// 退款
+        /// </summary>
+        Return = 2,
+    }
+
+    /// <summary>
+    /// 付款方类型
+    /// </summary>
+    public enum BalanceFromType
+    {
+        /// <summary>
+        /// 客户
+        /// </summary>
+        Customer = 1,
+    }
+
+    /// <summary>
+    /// 订单款类型
+    /// </summary>
+    public enum OrderFinanceType
+    {
+        /// <summary>
+        /// 全款
+        /// </summary>
+        All = 1,
+    }
+
+    /// <summary>
+    /// 转团款项来源
+    /// </summary>
+    public enum ChargeOrderType
+    {
+        /// <summary>
+        /// 收退款
+        /// </summary>
+        CollectionCharge = 1,
+    }
+
+    /// <summary>
+    /// 预收/预付
+    /// </summary>
+    public enum ChargePayType
+    {
+        /// <summary>
+        /// 预收
+        /// </summary>
+        Charge = 1,
+    }
 }

@@ -1,5 +1,3 @@
-using Library.BLL.Persist;
-using Library.BLL.Persist.Impl;
 using Weldavia.Boss.BLL.Order.Table;
 
 namespace Weldavia.Boss.BLL.Order {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Library.BLL.Persist;
 using Weldavia.Boss.BLL.Order;
 
 namespace Weldavia.Boss.BLL.Order.Table {
