@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
 using System.Security.Principal;
 using System.Web;
 using System.Web.Hosting;
@@ -37,6 +39,11 @@ namespace Library.Tests
             var identity = ticketName == null ? new GenericIdentity(string.Empty) : new GenericIdentity(ticketName, "Forms");
             context.User = new GenericPrincipal(identity, new string[0]);
             HttpContext.Current = context;
+            // Outside a hosted application Mono's System.Web swaps in a configuration system that looks
+            // for the site's Web.config; the tests keep reading their own App.config.
+            Type client = typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
+            typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new[] { Activator.CreateInstance(client, true) });
         }
 
         public void Dispose()
