@@ -47,7 +47,7 @@ namespace Library.Dal
                     formatter = "{0} LIKE {1}+'%'";
                     break;
                 case CompareType.EndsWith:
-                    formatter = "{0} LIKE {1}+'%'";
+                    formatter = "{0} LIKE '%'+{1}";
                     break;
                 case CompareType.Contains:
                     formatter = "{0} LIKE '%'+{1}+'%'";
@@ -166,6 +166,10 @@ namespace Library.Dal
                 parameters.Add(new SqlParameter(paramName, model[key]));
             }
 
+            if (model.ContainsKey("CreateDate"))
+            {
+                return string.Format("INSERT INTO {0}({1}) VALUES({2})", tableName, sb.Remove(0, 1), valuesBuilder.Remove(0, 1));
+            }
             return string.Format("INSERT INTO {0}(CreateDate{1}) VALUES(GETDATE(){2})", tableName, sb, valuesBuilder);
         }
 

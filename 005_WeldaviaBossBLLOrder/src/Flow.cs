@@ -59,7 +59,7 @@ namespace Weldavia.Boss.BLL.Order
             // success.
             model.Add("ActivityStatusId", "6");
 
-            CommonBLL.Update("Order_Orders", model, "Id");
+            CommonBLL.Update("Order_Orders", model, new[] { "Id" });
 
             return string.Empty;
         }
@@ -147,7 +147,7 @@ namespace Weldavia.Boss.BLL.Order
             // earlier status.
             model.Add("ContractStatusId", ((int)ContractStatus.Signed).ToString());
 
-            CommonBLL.Update(transaction, "Order_Orders", model, "Id");
+            CommonBLL.Update(transaction, "Order_Orders", model, new[] { "Id" });
 
             return string.Empty;
         }
@@ -172,7 +172,7 @@ namespace Weldavia.Boss.BLL.Order
             // column type.
             model.Add("IsUsed", isUsed ? "1" : "0");
 
-            CommonBLL.Update(transaction, "Order_Orders", model, "Id");
+            CommonBLL.Update(transaction, "Order_Orders", model, new[] { "Id" });
 
             return string.Empty;
         }
@@ -498,7 +498,7 @@ namespace Weldavia.Boss.BLL.Order
         /// <returns></returns>
         public static string GetOrderTypeName(int orderTypeId)
         {
-            return string.Empty;
+            return IbddBLL.GetNameById(orderTypeId);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Library.Common;
 using Library.Bll;
 
@@ -52,10 +53,13 @@ namespace Weldavia.Boss.BLL.Order {
         public DateTime CreateDate { get; set; }            //订单创建时间
 
         /// <summary>
-        /// Always returns 0 and changes nothing, whatever the arguments.
+        /// 设置订单的状态：statusType指定的状态列（如Finance为FinanceStatusId），返回更新的行数
         /// </summary>
         public int SetStatus( int orderId, OrderStatus statusType, int statusId ) {
-            return 0;
+            Dictionary<string, object> model = new Dictionary<string, object>();
+            model.Add( "Id", orderId.ToString() );
+            model.Add( statusType.ToString() + "StatusId", statusId.ToString() );
+            return CommonBLL.Update( "Order_Orders", model, new[] { "Id" } );
         }
 	}
 }

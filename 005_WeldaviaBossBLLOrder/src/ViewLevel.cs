@@ -1,3 +1,5 @@
+using System;
+using System.Data;
 using Library.Bll;
 using Library.Common;
 
@@ -33,8 +35,11 @@ namespace Weldavia.Boss.BLL.Order {
         /// <param name="userId">用户主键</param>
         /// <returns>操作级别值</returns>
         public static int GetUserViewLevel(int viewId, int userId) {
-            // Always returns 0 whatever viewId and userId are passed.
-            return 0;
+            // The highest level that the user's valid roles hold on the view; 0 when they hold none.
+            object level = CommonBLL.ExecuteSQL4Scalar(Database.WeldaVia_Boss_Order,
+                "SELECT MAX(a.LevelValue) FROM Order_ViewLevels a,Sys_IBUserRoles c WHERE c.RoleId=a.RoleId AND c.IsValid=1 AND c.UserId=@UserId AND a.ViewId=@ViewId",
+                new ParameterInfo("UserId", DbType.Int32, userId), new ParameterInfo("ViewId", DbType.Int32, viewId));
+            return level == null || level == DBNull.Value ? 0 : Convert.ToInt32(level);
         }
         /// <summary>
         /// 获取制定视图在正在应用的工作流程中（非当前合伙人）最大访问级别（排除编辑级别）

@@ -236,7 +236,7 @@ public sealed class Sql(SqliteConnection db)
             var condition = new List<Token> { new("SELECT", 'w', true), new("CASE", 'w', true), new("WHEN", 'w', true) };
             condition.AddRange(statement.Condition);
             condition.AddRange(new Token[] { new("THEN", 'w', true), new("1", 'n', true), new("ELSE", 'w', true), new("0", 'n', true), new("END", 'w', true) });
-            bool yes = Convert.ToInt64(Query(condition, parameters, null)[0][0]) == 1;
+            bool yes = statement.Condition.Any(t => t.Is("sysobjects")) ? TableExists(parameters) : Convert.ToInt64(Query(condition, parameters, null)[0][0]) == 1;
             Statement branch = yes ? statement.Then : statement.Else;
             if (branch != null) Run(branch, parameters, results);
             return;
@@ -252,11 +252,7 @@ public sealed class Sql(SqliteConnection db)
         }
         if (first.Is("SELECT"))
         {
-            if (tokens.Any(t => t.Is("sysobjects")))
-            {
-                results?.Rows(new[] { "" }, new[] { new ColumnType(SqlKind.Int) }, new() { new object[] { TableExists(parameters) ? 1 : 0 } });
-            }
-            else if (tokens.Any(t => t.Is("syscolumns")))
+            if (tokens.Any(t => t.Is("syscolumns")))
             {
                 TableColumns(parameters, results);
             }
@@ -267,6 +263,9 @@ public sealed class Sql(SqliteConnection db)
             results?.Done(CmdSelect, 0, false);
             return;
         }
+        int where = tokens.FindIndex(t => t.Is("WHERE"));
+        if (where >= 0 && where + 2 == tokens.Count && tokens[^1].Kind is 'w' or 'q')
+            throw new SqlError(4145, $"An expression of non-boolean type specified in a context where a condition is expected, near '{tokens[^1].Text}'.");
         var bound = new Dictionary<string, object>(parameters, StringComparer.OrdinalIgnoreCase);
         if (first.Is("INSERT")) tokens = ConvertInsert(tokens, bound);
         if (first.Is("UPDATE")) tokens = ConvertUpdate(tokens, bound);
@@ -347,7 +346,7 @@ public sealed class Sql(SqliteConnection db)
                     break;
             }
         }
-        command.CommandText = sb.ToString();
+        command.CommandText = sb.ToString(); if (Environment.GetEnvironmentVariable("STANDIN_TRACE") != null) Console.Error.WriteLine(command.CommandText);
         return command;
     }
 

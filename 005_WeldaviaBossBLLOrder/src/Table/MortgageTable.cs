@@ -10,7 +10,7 @@ namespace Weldavia.Boss.BLL.Order.Table {
     internal class MortgageTable : IModelTable<Mortgage> {
 
         private const string _TableName = @"Order_Concesses";
-        private const string _Columns = @"Id,OrderId,ParentOrderId,Name,ConcessTypeId,Amount,Summary";
+        private const string _Columns = @"Id,OrderId,ParentOrderId,Name,MortgageTypeId,Amount,TicketNo,Summary";
         private const string _WhereSub = null;
         private const string _SortColumns = null;
 
