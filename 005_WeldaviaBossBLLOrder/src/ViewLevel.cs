@@ -38,7 +38,7 @@ namespace Weldavia.Boss.BLL.Order {
             // The highest level that the user's valid roles hold on the view; 0 when they hold none.
             object level = CommonBLL.ExecuteSQL4Scalar(Database.WeldaVia_Boss_Order,
                 "SELECT MAX(a.LevelValue) FROM Order_ViewLevels a,Sys_IBUserRoles c WHERE c.RoleId=a.RoleId AND c.IsValid=1 AND c.UserId=@UserId AND a.ViewId=@ViewId",
-                new ParameterInfo("UserId", DbType.Int32, userId), new ParameterInfo("ViewId", DbType.Int32, viewId));
+                new ParameterInfo("UserId", DbType.Int32, userId.ToString()), new ParameterInfo("ViewId", DbType.Int32, viewId.ToString()));
             return level == null || level == DBNull.Value ? 0 : Convert.ToInt32(level);
         }
         /// <summary>

@@ -346,7 +346,7 @@ public sealed class Sql(SqliteConnection db)
                     break;
             }
         }
-        command.CommandText = sb.ToString(); if (Environment.GetEnvironmentVariable("STANDIN_TRACE") != null) Console.Error.WriteLine(command.CommandText);
+        command.CommandText = sb.ToString();
         return command;
     }
 
