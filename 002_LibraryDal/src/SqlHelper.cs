@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Data.SqlClient;
 using Library.Common;
@@ -18,30 +19,12 @@ namespace Library.DBUtility
 
         public static int ExecuteNonQuery(string connectionString, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            using (var connection = new SqlConnection(connectionString))
-            {
-                connection.Open();
-                using (SqlCommand command = CreateCommand(connection, null, commandType, commandText, commandParameters))
-                {
-                    int result = command.ExecuteNonQuery();
-                    command.Parameters.Clear();
-                    return result;
-                }
-            }
+            return Execute(connectionString, commandType, commandText, commandParameters, command => command.ExecuteNonQuery());
         }
 
         public static object ExecuteScalar(string connectionString, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            using (var connection = new SqlConnection(connectionString))
-            {
-                connection.Open();
-                using (SqlCommand command = CreateCommand(connection, null, commandType, commandText, commandParameters))
-                {
-                    object result = command.ExecuteScalar();
-                    command.Parameters.Clear();
-                    return result;
-                }
-            }
+            return Execute(connectionString, commandType, commandText, commandParameters, command => command.ExecuteScalar());
         }
 
         /// <summary>
@@ -53,8 +36,7 @@ namespace Library.DBUtility
             try
             {
                 connection.Open();
-                SqlCommand command = CreateCommand(connection, null, commandType, commandText, commandParameters);
-                return command.ExecuteReader(CommandBehavior.CloseConnection);
+                return CreateCommand(connection, null, commandType, commandText, commandParameters).ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch
             {
@@ -65,11 +47,7 @@ namespace Library.DBUtility
 
         public static DataSet ExecuteDataset(string connectionString, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            using (var connection = new SqlConnection(connectionString))
-            {
-                connection.Open();
-                return Fill(CreateCommand(connection, null, commandType, commandText, commandParameters));
-            }
+            return Execute(connectionString, commandType, commandText, commandParameters, Fill);
         }
 
         #endregion
@@ -78,58 +56,64 @@ namespace Library.DBUtility
 
         public static int ExecuteNonQuery(SqlTransaction transaction, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            using (SqlCommand command = CreateCommand(transaction.Connection, transaction, commandType, commandText, commandParameters))
-            {
-                int result = command.ExecuteNonQuery();
-                command.Parameters.Clear();
-                return result;
-            }
+            return Run(CreateCommand(transaction.Connection, transaction, commandType, commandText, commandParameters), command => command.ExecuteNonQuery());
         }
 
         public static object ExecuteScalar(SqlTransaction transaction, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            using (SqlCommand command = CreateCommand(transaction.Connection, transaction, commandType, commandText, commandParameters))
-            {
-                object result = command.ExecuteScalar();
-                command.Parameters.Clear();
-                return result;
-            }
+            return Run(CreateCommand(transaction.Connection, transaction, commandType, commandText, commandParameters), command => command.ExecuteScalar());
         }
 
         public static SqlDataReader ExecuteReader(SqlTransaction transaction, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            SqlCommand command = CreateCommand(transaction.Connection, transaction, commandType, commandText, commandParameters);
-            return command.ExecuteReader();
+            return CreateCommand(transaction.Connection, transaction, commandType, commandText, commandParameters).ExecuteReader();
         }
 
         public static DataSet ExecuteDataset(SqlTransaction transaction, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            return Fill(CreateCommand(transaction.Connection, transaction, commandType, commandText, commandParameters));
+            return Run(CreateCommand(transaction.Connection, transaction, commandType, commandText, commandParameters), Fill);
         }
 
         #endregion
+
+        private static T Execute<T>(string connectionString, CommandType commandType, string commandText, SqlParameter[] commandParameters, Func<SqlCommand, T> action)
+        {
+            using (var connection = new SqlConnection(connectionString))
+            {
+                connection.Open();
+                return Run(CreateCommand(connection, null, commandType, commandText, commandParameters), action);
+            }
+        }
+
+        /// <summary>
+        /// 执行后从命令中移除参数，输出参数的值已写回，参数对象可再用
+        /// </summary>
+        private static T Run<T>(SqlCommand command, Func<SqlCommand, T> action)
+        {
+            using (command)
+            {
+                T result = action(command);
+                command.Parameters.Clear();
+                return result;
+            }
+        }
 
         private static SqlCommand CreateCommand(SqlConnection connection, SqlTransaction transaction, CommandType commandType, string commandText, SqlParameter[] commandParameters)
         {
             var command = new SqlCommand(commandText, connection, transaction) { CommandType = commandType };
             if (commandParameters != null)
             {
-                foreach (SqlParameter parameter in commandParameters)
-                {
-                    command.Parameters.Add(parameter);
-                }
+                command.Parameters.AddRange(commandParameters);
             }
             return command;
         }
 
         private static DataSet Fill(SqlCommand command)
         {
-            using (command)
             using (var adapter = new SqlDataAdapter(command))
             {
                 var ds = new DataSet();
                 adapter.Fill(ds);
-                command.Parameters.Clear();
                 return ds;
             }
         }
