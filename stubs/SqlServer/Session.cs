@@ -281,7 +281,6 @@ public sealed class Session(Stream stream, Catalogs catalogs) : IResults
 
     private void Guarded(Action run)
     {
-        long start = _out.Length;
         try
         {
             run();
