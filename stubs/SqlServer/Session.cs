@@ -199,7 +199,7 @@ public sealed class Session(Stream stream, Catalogs catalogs) : IResults
             case SqlKind.Int: B(4); I32(Convert.ToInt32(value)); break;
             case SqlKind.BigInt: B(8); I64(Convert.ToInt64(value)); break;
             case SqlKind.SmallInt: B(2); U16(Convert.ToInt16(value)); break;
-            case SqlKind.Bit: B(1); B((byte)(Convert.ToDouble(value is string s ? (bool.TryParse(s, out bool b) ? (b ? 1 : 0) : double.Parse(s)) : value) != 0 ? 1 : 0)); break;
+            case SqlKind.Bit: B(1); B((byte)(Convert.ToDouble(value) != 0 ? 1 : 0)); break;
             case SqlKind.Float: B(8); I64(BitConverter.DoubleToInt64Bits(Convert.ToDouble(value))); break;
             case SqlKind.DateTime:
                 DateTime date = value is DateTime d ? d : DateTime.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);

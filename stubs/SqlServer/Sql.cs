@@ -33,10 +33,7 @@ public sealed class Catalogs
                 new Sql(db).Execute("PRAGMA journal_mode=WAL", new(), null);
                 foreach (string batch in File.ReadAllText(_schema).Split("\nGO", StringSplitOptions.RemoveEmptyEntries))
                 {
-                    if (!batch.TrimStart().StartsWith("CREATE PROC", StringComparison.OrdinalIgnoreCase))
-                    {
-                        new Sql(db).Execute(batch, new(), null);
-                    }
+                    new Sql(db).Execute(batch, new(), null);
                 }
             }
         }
@@ -99,6 +96,9 @@ public sealed class Sql(SqliteConnection db)
     private sealed record Token(string Text, char Kind, bool Space)
     {
         public bool Is(string word) => Kind == 'w' && Text.Equals(word, StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>How this token changes the depth of parentheses.</summary>
+        public int Nesting => Text == "(" ? 1 : Text == ")" ? -1 : 0;
     }
 
     private static List<Token> Tokenize(string sql)
@@ -192,7 +192,7 @@ public sealed class Sql(SqliteConnection db)
             int depth = 0;
             for (i++; i < tokens.Count && (depth > 0 || !Starts.Contains(tokens[i].Text) || tokens[i].Kind != 'w'); i++)
             {
-                depth += tokens[i].Text == "(" ? 1 : tokens[i].Text == ")" ? -1 : 0;
+                depth += tokens[i].Nesting;
                 statement.Condition.Add(tokens[i]);
             }
             statement.Then = Parse(tokens, ref i);
@@ -211,7 +211,7 @@ public sealed class Sql(SqliteConnection db)
             Token t = tokens[i];
             if (level == 0 && (t.Text == ";" || t.Kind == 'w' && Starts.Contains(t.Text) && !(update && t.Is("SET"))
                 && !(t.Is("SELECT") && statement.Tokens[^1].Is("UNION")))) break;
-            level += t.Text == "(" ? 1 : t.Text == ")" ? -1 : 0;
+            level += t.Nesting;
             statement.Tokens.Add(t);
         }
         return statement;
@@ -463,7 +463,7 @@ public sealed class Sql(SqliteConnection db)
         int level = 0;
         for (int i = 3; i + 2 < tokens.Count && !(level == 0 && tokens[i].Is("WHERE")); i++)
         {
-            level += tokens[i].Text == "(" ? 1 : tokens[i].Text == ")" ? -1 : 0;
+            level += tokens[i].Nesting;
             if (level == 0 && tokens[i + 1].Text == "=" && tokens[i + 2].Kind == 'p' && (i + 3 == tokens.Count || tokens[i + 3].Text == "," || tokens[i + 3].Is("WHERE"))
                 && (tokens[i - 1].Text == "," || tokens[i - 1].Is("SET")))
                 Bind(result, tokens[i + 2], table, tokens[i].Text, bound);
@@ -477,7 +477,7 @@ public sealed class Sql(SqliteConnection db)
         int level = 0;
         for (int i = open; i < tokens.Count; i++)
         {
-            level += tokens[i].Text == "(" ? 1 : tokens[i].Text == ")" ? -1 : 0;
+            level += tokens[i].Nesting;
             if (level == 0) break;
             if (level == 1 && tokens[i].Text == ",") items.Add(new List<Token>());
             else if (!(level == 1 && tokens[i].Text == "(")) items[^1].Add(tokens[i]);
