@@ -141,6 +141,8 @@ namespace Library.Common
                 g.DrawString(watermarkWords, f, b, initImage.Width / 2 - 15, initImage.Height / 2 - 15);//在graphics上绘图
 
                 g.Dispose();
+                f.Dispose();
+                b.Dispose();
 
                 initImage.Save(aimPath); //把当前graphics保存成新图片  
                 initImage.Dispose();
@@ -166,6 +168,7 @@ namespace Library.Common
                            , 0, 0, markImg.Width, markImg.Height, GraphicsUnit.Pixel);
 
                 g.Dispose();
+                markImg.Dispose();
 
                 // 保存添加水印的图片的
                 originalImg.Save(aimPath);

@@ -102,7 +102,7 @@ namespace Library.Common
             sb.Append("{");
             foreach (string key in d.Keys)
             {
-                sb.AppendFormat("\"{0}\":\"{1}\",", key, d[key]);
+                sb.AppendFormat("\"{0}\":\"{1}\",", key, HttpUtility.JavaScriptStringEncode(d[key]));
             }
             if (d.Count > 0)
             {
@@ -161,23 +161,23 @@ namespace Library.Common
         #region 返回url
         public static string RetrunDelUrl(string ids, string tname, string url, string dtnum)
         {
-            return string.Format("/OperateTotal/Delete/?ids={0}&name={1}&url={2}&dtnum={3}", ids, DencryptHelper.Encrypt(tname), url, dtnum);
+            return string.Format("/OperateTotal/Delete/?ids={0}&name={1}&url={2}&dtnum={3}", ids, DencryptHelper.Encrypt(tname), HttpUtility.UrlEncode(url), dtnum);
         }
         public static string DelCruiseUrl(string ids, string tname, string url, string dtnum)
         {
-            return string.Format("/OperateTotal/Deletes/?ids={0}&name={1}&url={2}&dtnum={3}", ids, DencryptHelper.Encrypt(tname), url, dtnum);
+            return string.Format("/OperateTotal/Deletes/?ids={0}&name={1}&url={2}&dtnum={3}", ids, DencryptHelper.Encrypt(tname), HttpUtility.UrlEncode(url), dtnum);
         }
         public static string RetrunDelUrl(string tname, string url, string dtnum)
         {
-            return string.Format("/OperateTotal/Delete/?name={0}&url={1}&dtnum={2}", DencryptHelper.Encrypt(tname), url, dtnum);
+            return string.Format("/OperateTotal/Delete/?name={0}&url={1}&dtnum={2}", DencryptHelper.Encrypt(tname), HttpUtility.UrlEncode(url), dtnum);
         }
         public static string RetrunOpenUrl(string tname, string url, string dtnum)
         {
-            return string.Format("/OperateTotal/SetOpen/?name={0}&url={1}&dtnum={2}", DencryptHelper.Encrypt(tname), url, dtnum);
+            return string.Format("/OperateTotal/SetOpen/?name={0}&url={1}&dtnum={2}", DencryptHelper.Encrypt(tname), HttpUtility.UrlEncode(url), dtnum);
         }
         public static string RetrunOpenUrl(string tname, string url, string dtnum, string controller)
         {
-            return string.Format("/{3}/?name={0}&url={1}&dtnum={2}", DencryptHelper.Encrypt(tname), url, dtnum, controller);
+            return string.Format("/{3}/?name={0}&url={1}&dtnum={2}", DencryptHelper.Encrypt(tname), HttpUtility.UrlEncode(url), dtnum, controller);
         }
         #endregion
 

@@ -23,8 +23,9 @@ namespace Library.Common
             {
                 objType = System.Reflection.Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
             }
-            catch
+            catch (System.Exception ex)
             {
+                throw new System.TypeLoadException(classNamespace + ", " + AssemblyPath, ex);
             }
             return objType as T;
         } 
@@ -48,8 +49,10 @@ namespace Library.Common
                     objType = System.Reflection.Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
                     DataCache.SetCache(classNamespace, objType);// 写入缓存 
                 }
-                catch
-                { }
+                catch (System.Exception ex)
+                {
+                    throw new System.TypeLoadException(classNamespace + ", " + AssemblyPath, ex);
+                }
             }
             return objType as T;
         } 

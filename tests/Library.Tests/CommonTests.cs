@@ -59,6 +59,7 @@ namespace Library.Tests
         public void JUIResultJob()
         {
             Assert.Equal("{\"statusCode\":\"300\",\"message\":\"失败\"}", JUIResult.ResultMsg("失败"));
+            Assert.Equal("{\"statusCode\":\"300\",\"message\":\"say \\\"no\\\"\\n\"}", JUIResult.ResultMsg("say \"no\"\n"));
             Assert.Equal("{\"statusCode\":\"200\",\"message\":\"\",\"callbackType\":\"forward\",\"forwardUrl\":\"/a\"}", JUIResult.Redirect("/a"));
             Assert.Contains("\"forwardConfirm\":\"ok?\"", JUIResult.Result(4, "200", "m", "/u", "ok?"));
             Assert.Contains("\"callbackType\":\"reset\"", JUIResult.Result(2, "200", "m", "", ""));
@@ -66,7 +67,7 @@ namespace Library.Tests
             Assert.Equal("<a class=\"add\" href=\"/x\" target=\"dialog\" mask=\"true\" width=\"800\" height=\"600\"><span>新</span></a>",
                 JUIResult.RetunCommon(true, "/x", "新"));
             string delete = JUIResult.ReturnDel("1,2", "Order_Orders", "/list", "3");
-            Assert.Contains("/OperateTotal/Delete/?ids=1,2&name=" + DencryptHelper.Encrypt("Order_Orders") + "&url=/list&dtnum=3", delete);
+            Assert.Contains("/OperateTotal/Delete/?ids=1,2&name=" + DencryptHelper.Encrypt("Order_Orders") + "&url=%2flist&dtnum=3", delete);
             Assert.Equal("<a class=\"edit\" href=\"/Order/Edit/{id}?menu=m&tname=t\" target=\"curTab\" rel=\"ids\"><span>修改</span></a>",
                 JUIResult.RetunOper("m", "Order", true, "t"));
             Assert.Equal("~/Views/Home/Part/menu/page", JUIResult.getR("Home", "Part", "menu", "page"));
@@ -84,7 +85,8 @@ namespace Library.Tests
             var fresh = Reflector.CreateObjectNoCache<PagedInfo>("Library.Common", "Library.Model.PagedInfo");
             Assert.NotNull(fresh);
             Assert.NotSame(cached, fresh);
-            Assert.Null(Reflector.CreateObjectNoCache<PagedInfo>("No.Such.Assembly", "Library.Model.PagedInfo"));
+            Assert.Throws<TypeLoadException>(() => Reflector.CreateObjectNoCache<PagedInfo>("No.Such.Assembly", "Library.Model.PagedInfo"));
+            Assert.Throws<TypeLoadException>(() => Reflector.CreateObject<PagedInfo>("No.Such.Assembly", "No.Such.Type"));
         }
 
         private class Row
