@@ -1,4 +1,4 @@
 using System;using System.Collections.Generic;using System.Linq;using System.Text;using System.Security.Principal;using System.Web;namespace Library.Bll{public class UIdentity{private string _userid;private
 string _username;private string _roleid;private string _classid;public bool IsAuthenticated{get{return HttpContext.Current.User.Identity.IsAuthenticated;}}public UIdentity(){if(IsAuthenticated){string[]arr=HttpContext.Current.User.Identity.Name.Split(new
-char[]{'|'});_userid=arr[0];_username=arr[1];_roleid=arr[2];_classid=arr[3];}else{_userid="0";_username="0";_roleid="0";_classid="0";}}public static UIdentity Instance{get{return new UIdentity();}}public string
+char[]{'|'});_userid=arr[0];_username=string.Join("|",arr,1,arr.Length-3);_roleid=arr[arr.Length-2];_classid=arr[arr.Length-1];}else{_userid="0";_username="0";_roleid="0";_classid="0";}}public static UIdentity Instance{get{return new UIdentity();}}public string
 UserId{get{return _userid;}}public string UserName{get{return _username;}}public string RoleId{get{return _roleid;}}public string ClassId{get{return _classid;}}}}

@@ -120,8 +120,9 @@ namespace Library.Tests
         {
             var segment = new Segment();
             segment.InitDict("中国", "中国人", "人民", "银行");
-            Assert.Equal(new[] { "中国", "人民", "银行", "/" }, segment.DoSegment("中国人民银行"));
-            Assert.Equal(new[] { "你好", ",", "中国", "/" }, segment.DoSegment("你好,中国"));
+            Assert.Equal(new[] { "中国", "人民", "银行" }, segment.DoSegment("中国人民银行"));
+            Assert.Equal(new[] { "你好", ",", "中国", "a", "1" }, segment.DoSegment("你好,中国a1"));
+            Assert.Equal(new[] { "中国", "银行", "中国" }, segment.DoSegment("中国银行中国"));
         }
     }
 

@@ -50,6 +50,9 @@ namespace Library.Tests
             string[] ignored;
             Assert.StartsWith("{\"statusCode\":\"200\",\"message\":\"7|Tester|2|3|Tester|", Get("/Home/Me", Pairs(setCookies), out ignored));
             Assert.Equal("{\"statusCode\":\"200\",\"message\":\"0|0|0|0|0||\"}", Get("/Home/Me", null, out ignored));
+
+            Get("/Home/SignIn?id=7&name=Te%7Cster", null, out setCookies);
+            Assert.StartsWith("{\"statusCode\":\"200\",\"message\":\"7|Te|ster|2|3|Te|ster|", Get("/Home/Me", Pairs(setCookies), out ignored));
         }
 
         [Fact]

@@ -49,7 +49,7 @@ namespace Library.Bll
                 string val = getNameById(id, s, tableName, selectColumn);
                 str += val + split;
             }
-            return Utils.ClearLastChar(str);
+            return str.Substring(0, str.Length - split.Length);
         }
 
         public static string getNameByArr(string arrs, string[] arr)
@@ -71,7 +71,7 @@ namespace Library.Bll
                 string val =  arr[Utils.StrToInt(s,0)];
                 str += val + split;
             }
-            return Utils.ClearLastChar(str);
+            return str.Substring(0, str.Length - split.Length);
         }
 
         public static List<Dictionary<string, object>> getSupplierList(string name)
