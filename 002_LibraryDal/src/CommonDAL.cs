@@ -457,6 +457,10 @@ namespace Library.Dal
         /// <returns></returns>
         public static int Add(Database database, string tableName, List<Dictionary<string, object>> data)
         {
+            if (data.Count == 0)
+            {
+                return 0;
+            }
             var sb = new StringBuilder();
             var parameters = new List<SqlParameter>();
             int i = 1;
@@ -536,6 +540,7 @@ namespace Library.Dal
             {
                 throw new Exception("主键不能为空，否则将会更新表中的所有数据！");
             }
+            model = new Dictionary<string, object>(model, model.Comparer);
             var parameters = new List<SqlParameter>();
             var sb = new StringBuilder();
             foreach (var column in keyColumns)
@@ -669,8 +674,8 @@ namespace Library.Dal
         public static IDataReader ExecuteSp4Reader(Database database, string spName, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var reader = SqlHelper.ExecuteReader(ConnectionString.Get(database),
-                                                 CommandType.StoredProcedure, spName, sps);
+            var reader = SqlHelper.ExecuteDataset(ConnectionString.Get(database),
+                                                 CommandType.StoredProcedure, spName, sps).CreateDataReader();
             SetParameterValue(sps, parameters);
             return reader;
         }
@@ -735,8 +740,8 @@ namespace Library.Dal
         public static IDataReader ExecuteSQL4Reader(Database database, string commandText, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var reader = SqlHelper.ExecuteReader(ConnectionString.Get(database),
-                                                 CommandType.Text, commandText, sps);
+            var reader = SqlHelper.ExecuteDataset(ConnectionString.Get(database),
+                                                 CommandType.Text, commandText, sps).CreateDataReader();
             SetParameterValue(sps, parameters);
             return reader;
         }
@@ -779,7 +784,7 @@ namespace Library.Dal
         //外部传进来的事务对象是IDbTransaction。
 
         /// <summary>
-        /// 配合using使用，返回IDbTransaction
+        /// 配合using使用，返回IDbTransaction；释放事务时同时关闭连接
         /// </summary>
         /// <param name="database"></param>
         /// <returns></returns>
@@ -787,7 +792,13 @@ namespace Library.Dal
         {
             var connection = new SqlConnection(ConnectionString.Get(database));
             connection.Open();
-            return connection.BeginTransaction();
+            return new ConnectionTransaction(connection);
+        }
+
+        private static SqlTransaction ToSqlTransaction(IDbTransaction transaction)
+        {
+            var owner = transaction as ConnectionTransaction;
+            return owner != null ? owner.Transaction : (SqlTransaction)transaction;
         }
 
         #region 查询(Exists,GetReader)
@@ -804,7 +815,7 @@ namespace Library.Dal
             var parameters = new List<SqlParameter>();
             string conditionStr = BuildWhereSQL(conditions, ref parameters);
             string sql = string.Format("IF EXISTS(SELECT 1 FROM {0} {1}) SELECT 1 ELSE SELECT 0", tableName, conditionStr);
-            var exists = String.Equals((1).ToString(), SqlHelper.ExecuteScalar((SqlTransaction)transaction, 
+            var exists = String.Equals((1).ToString(), SqlHelper.ExecuteScalar(ToSqlTransaction(transaction), 
                                        CommandType.Text, sql, parameters.ToArray()).ToString());
             return exists;
         }
@@ -824,7 +835,7 @@ namespace Library.Dal
             }
             string sql = string.Format("IF EXISTS(SELECT 1 FROM {0} {1}) SELECT 1 ELSE SELECT 0", tableName, conditions);
             var exists =
-                string.Equals(1.ToString(), SqlHelper.ExecuteScalar((SqlTransaction)transaction, CommandType.Text, sql).ToString());
+                string.Equals(1.ToString(), SqlHelper.ExecuteScalar(ToSqlTransaction(transaction), CommandType.Text, sql).ToString());
             return exists;
         }
 
@@ -842,7 +853,7 @@ namespace Library.Dal
         {
             var parameters = new List<SqlParameter>();
             string sql = BuildSelectSQL(tableName, selectColumns, orderBy, groupBy, conditions, ref parameters);
-            var reader = SqlHelper.ExecuteReader((SqlTransaction)transaction, CommandType.Text, sql, parameters.ToArray());
+            var reader = SqlHelper.ExecuteReader(ToSqlTransaction(transaction), CommandType.Text, sql, parameters.ToArray());
             return reader;
         }
 
@@ -860,7 +871,7 @@ namespace Library.Dal
                                             string groupBy, string conditions)
         {
             string sql = BuildSelectSQL(tableName, selectColumns, orderBy, groupBy, conditions);
-            var reader = SqlHelper.ExecuteReader((SqlTransaction)transaction, CommandType.Text, sql);
+            var reader = SqlHelper.ExecuteReader(ToSqlTransaction(transaction), CommandType.Text, sql);
             return reader;
         }
 
@@ -892,7 +903,7 @@ namespace Library.Dal
             parameters[6].Direction = ParameterDirection.Output;
             parameters[7].Direction = ParameterDirection.Output;
 
-            var exists = SqlHelper.ExecuteDataset((SqlTransaction)transaction,
+            var exists = SqlHelper.ExecuteDataset(ToSqlTransaction(transaction),
                                                             CommandType.StoredProcedure, "GetPagedResult",
                                                             parameters);
 
@@ -920,7 +931,7 @@ namespace Library.Dal
 
             InsertLog(model["CreateUserId"].ToString(), tableName, Operate.Insert, sql, parameters.ToArray());
 
-            return Convert.ToInt32(SqlHelper.ExecuteScalar((SqlTransaction)transaction, CommandType.Text, sql, parameters.ToArray()));
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(ToSqlTransaction(transaction), CommandType.Text, sql, parameters.ToArray()));
         }
 
         /// <summary>
@@ -932,6 +943,10 @@ namespace Library.Dal
         /// <returns></returns>
         public static int Add(IDbTransaction transaction, string tableName, List<Dictionary<string, object>> data)
         {
+            if (data.Count == 0)
+            {
+                return 0;
+            }
             var sb = new StringBuilder();
             var parameters = new List<SqlParameter>();
             int i = 1;
@@ -943,7 +958,7 @@ namespace Library.Dal
 
             InsertLog(data[0]["CreateUserId"].ToString(), tableName, Operate.Insert, sb.ToString(), parameters.ToArray());
 
-            return SqlHelper.ExecuteNonQuery((SqlTransaction)transaction, CommandType.Text, sb.ToString(), parameters.ToArray());
+            return SqlHelper.ExecuteNonQuery(ToSqlTransaction(transaction), CommandType.Text, sb.ToString(), parameters.ToArray());
         }
 
         /// <summary>
@@ -963,7 +978,7 @@ namespace Library.Dal
 
             InsertLog(model["UpdateUserId"].ToString(), tableName, Operate.Update, sql, parameters.ToArray());
 
-            return SqlHelper.ExecuteNonQuery((SqlTransaction)transaction, CommandType.Text, sql, parameters.ToArray());
+            return SqlHelper.ExecuteNonQuery(ToSqlTransaction(transaction), CommandType.Text, sql, parameters.ToArray());
 
         }
 
@@ -989,7 +1004,7 @@ namespace Library.Dal
 
             InsertLog(model["UpdateUserId"].ToString(), tableName, Operate.Update, sql, parameters.ToArray());
 
-            return SqlHelper.ExecuteNonQuery((SqlTransaction)transaction, CommandType.Text, sql, parameters.ToArray());
+            return SqlHelper.ExecuteNonQuery(ToSqlTransaction(transaction), CommandType.Text, sql, parameters.ToArray());
 
         }
 
@@ -1008,6 +1023,7 @@ namespace Library.Dal
             {
                 throw new Exception("主键不能为空，否则将会更新表中的所有数据！");
             }
+            model = new Dictionary<string, object>(model, model.Comparer);
             var parameters = new List<SqlParameter>();
             var sb = new StringBuilder();
             foreach (var column in keyColumns)
@@ -1022,7 +1038,7 @@ namespace Library.Dal
 
             InsertLog(model["UpdateUserId"].ToString(), tableName, Operate.Update, sql, parameters.ToArray());
 
-            return SqlHelper.ExecuteNonQuery((SqlTransaction)transaction, CommandType.Text, sql, parameters.ToArray());
+            return SqlHelper.ExecuteNonQuery(ToSqlTransaction(transaction), CommandType.Text, sql, parameters.ToArray());
         }
 
 
@@ -1049,7 +1065,7 @@ namespace Library.Dal
 
             InsertLog(loginId.ToString(), tableName, Operate.Update, sb.ToString(), parameters.ToArray());
 
-            return SqlHelper.ExecuteNonQuery((SqlTransaction)transaction, CommandType.Text, sb.ToString(), parameters.ToArray());
+            return SqlHelper.ExecuteNonQuery(ToSqlTransaction(transaction), CommandType.Text, sb.ToString(), parameters.ToArray());
         }
 
         /// <summary>
@@ -1074,7 +1090,7 @@ namespace Library.Dal
             
             InsertLog(loginId.ToString(), tableName, Operate.Update, sb.ToString(), parameters.ToArray());
 
-            return SqlHelper.ExecuteNonQuery((SqlTransaction)transaction, CommandType.Text, sb.ToString(), parameters.ToArray());
+            return SqlHelper.ExecuteNonQuery(ToSqlTransaction(transaction), CommandType.Text, sb.ToString(), parameters.ToArray());
         }
 
         /// <summary>
@@ -1101,7 +1117,7 @@ namespace Library.Dal
 
             InsertLog(loginId.ToString(), tableName, Operate.Update, sb.ToString(), parameters);
 
-            return SqlHelper.ExecuteNonQuery((SqlTransaction)transaction, CommandType.Text, sb.ToString(), parameters);
+            return SqlHelper.ExecuteNonQuery(ToSqlTransaction(transaction), CommandType.Text, sb.ToString(), parameters);
         }
         #endregion
 
@@ -1117,7 +1133,7 @@ namespace Library.Dal
         public static DataSet ExecuteSp4Dataset(IDbTransaction transaction, string spName, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var ds = SqlHelper.ExecuteDataset((SqlTransaction)transaction,
+            var ds = SqlHelper.ExecuteDataset(ToSqlTransaction(transaction),
                                              CommandType.StoredProcedure, spName, sps);
             SetParameterValue(sps, parameters);
             return ds;
@@ -1134,8 +1150,8 @@ namespace Library.Dal
         public static IDataReader ExecuteSp4Reader(IDbTransaction transaction, string spName, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var reader = SqlHelper.ExecuteReader((SqlTransaction)transaction,
-                                                 CommandType.StoredProcedure, spName, sps);
+            var reader = SqlHelper.ExecuteDataset(ToSqlTransaction(transaction),
+                                                 CommandType.StoredProcedure, spName, sps).CreateDataReader();
             SetParameterValue(sps, parameters);
             return reader;
         }
@@ -1150,7 +1166,7 @@ namespace Library.Dal
         public static int ExecuteSp4NonQuery(IDbTransaction transaction, string spName, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var result = SqlHelper.ExecuteNonQuery((SqlTransaction)transaction,
+            var result = SqlHelper.ExecuteNonQuery(ToSqlTransaction(transaction),
                                                    CommandType.StoredProcedure, spName, sps);
             SetParameterValue(sps, parameters);
             return result;
@@ -1166,7 +1182,7 @@ namespace Library.Dal
         public static object ExecuteSp4Scalar(IDbTransaction transaction, string spName, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var obj = SqlHelper.ExecuteScalar((SqlTransaction)transaction,
+            var obj = SqlHelper.ExecuteScalar(ToSqlTransaction(transaction),
                                               CommandType.StoredProcedure, spName, sps);
             SetParameterValue(sps, parameters);
             return obj;
@@ -1183,7 +1199,7 @@ namespace Library.Dal
         public static DataSet ExecuteSQL4Dataset(IDbTransaction transaction, string commandText, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var ds = SqlHelper.ExecuteDataset((SqlTransaction)transaction,
+            var ds = SqlHelper.ExecuteDataset(ToSqlTransaction(transaction),
                                              CommandType.Text, commandText, sps);
             SetParameterValue(sps, parameters);
             return ds;
@@ -1200,8 +1216,8 @@ namespace Library.Dal
         public static IDataReader ExecuteSQL4Reader(IDbTransaction transaction, string commandText, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var reader = SqlHelper.ExecuteReader((SqlTransaction)transaction,
-                                                 CommandType.Text, commandText, sps);
+            var reader = SqlHelper.ExecuteDataset(ToSqlTransaction(transaction),
+                                                 CommandType.Text, commandText, sps).CreateDataReader();
             SetParameterValue(sps, parameters);
             return reader;
         }
@@ -1216,7 +1232,7 @@ namespace Library.Dal
         public static int ExecuteSQL4NonQuery(IDbTransaction transaction, string commandText, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var result = SqlHelper.ExecuteNonQuery((SqlTransaction)transaction,
+            var result = SqlHelper.ExecuteNonQuery(ToSqlTransaction(transaction),
                                                    CommandType.Text, commandText, sps);
             SetParameterValue(sps, parameters);
             return result;
@@ -1232,7 +1248,7 @@ namespace Library.Dal
         public static object ExecuteSQL4Scalar(IDbTransaction transaction, string commandText, params ParameterInfo[] parameters)
         {
             var sps = ConvertParameter(parameters);
-            var obj = SqlHelper.ExecuteScalar((SqlTransaction)transaction,
+            var obj = SqlHelper.ExecuteScalar(ToSqlTransaction(transaction),
                                               CommandType.Text, commandText, sps);
             SetParameterValue(sps, parameters);
             return obj;
@@ -1301,6 +1317,42 @@ namespace Library.Dal
             Delete,
             Update,
             Select
+        }
+
+        /// <summary>
+        /// 连接上的事务，释放时同时关闭连接
+        /// </summary>
+        private sealed class ConnectionTransaction : IDbTransaction
+        {
+            private readonly SqlConnection _connection;
+
+            public ConnectionTransaction(SqlConnection connection)
+            {
+                _connection = connection;
+                Transaction = connection.BeginTransaction();
+            }
+
+            public SqlTransaction Transaction { get; private set; }
+
+            public IDbConnection Connection { get { return Transaction.Connection; } }
+
+            public IsolationLevel IsolationLevel { get { return Transaction.IsolationLevel; } }
+
+            public void Commit()
+            {
+                Transaction.Commit();
+            }
+
+            public void Rollback()
+            {
+                Transaction.Rollback();
+            }
+
+            public void Dispose()
+            {
+                Transaction.Dispose();
+                _connection.Dispose();
+            }
         }
     }
 }

@@ -137,14 +137,17 @@ namespace Library.Tests
             using (new WebContext())
             {
                 int kept;
+                IDbConnection connection;
                 using (IDbTransaction transaction = CommonBLL.BeginTransaction())
                 {
+                    connection = transaction.Connection;
                     kept = CommonBLL.Add(transaction, "Supp_Unit", new Dictionary<string, object> { { "CompanyName", "Kept" } });
                     Assert.True(CommonBLL.Exists(transaction, "Supp_Unit", "CompanyName='Kept'"));
                     Assert.Equal(1, CommonBLL.Update(transaction, "Supp_Unit", new Dictionary<string, object> { { "Id", kept.ToString() }, { "ShortName", "K" } }, new[] { "Id" }));
                     Assert.Equal("K", CommonBLL.GetModel(transaction, "Supp_Unit", "ShortName", kept)["ShortName"]);
                     transaction.Commit();
                 }
+                Assert.Equal(ConnectionState.Closed, connection.State);
                 using (IDbTransaction transaction = CommonBLL.BeginTransaction(Database.Db1))
                 {
                     CommonBLL.Add(transaction, "Supp_Unit", new List<Dictionary<string, object>> { new Dictionary<string, object> { { "CompanyName", "Lost" } } });
@@ -178,13 +181,19 @@ namespace Library.Tests
 
                 var pageCount = new ParameterInfo("PageCount", DbType.Int32, null, ParameterDirection.Output);
                 var recordCount = new ParameterInfo("RecordCount", DbType.Int32, null, ParameterDirection.Output);
-                DataSet statuses = CommonBLL.ExecuteSp4Dataset(Database.BOSSDATABASE, "GetPagedResult",
-                    new ParameterInfo("TableName", DbType.String, "Order_Status"), new ParameterInfo("SelectFields", DbType.String, "Id,Name"),
+                var paging = new[] { new ParameterInfo("TableName", DbType.String, "Order_Status"), new ParameterInfo("SelectFields", DbType.String, "Id,Name"),
                     new ParameterInfo("SortFields", DbType.String, "Id"), new ParameterInfo("SqlWhere", DbType.String, "GroupId=2"),
-                    new ParameterInfo("PageIndex", DbType.Int32, "1"), new ParameterInfo("PageSize", DbType.Int32, "3"), pageCount, recordCount);
+                    new ParameterInfo("PageIndex", DbType.Int32, "1"), new ParameterInfo("PageSize", DbType.Int32, "3") };
+                DataSet statuses = CommonBLL.ExecuteSp4Dataset(Database.BOSSDATABASE, "GetPagedResult", paging.Concat(new[] { pageCount, recordCount }).ToArray());
                 Assert.Equal(new object[] { 7, 8, 9 }, statuses.Tables[0].Rows.Cast<DataRow>().Select(r => r["Id"]));
                 Assert.Equal(2, Convert.ToInt32(pageCount.Value));
                 Assert.Equal(4, Convert.ToInt32(recordCount.Value));
+                var readCount = new ParameterInfo("RecordCount", DbType.Int32, null, ParameterDirection.Output);
+                using (IDataReader reader = CommonBLL.ExecuteSp4Reader(Database.BOSSDATABASE, "GetPagedResult", paging.Concat(new[] { pageCount, readCount }).ToArray()))
+                {
+                    Assert.True(reader.Read());
+                }
+                Assert.Equal(4, Convert.ToInt32(readCount.Value));
 
                 Assert.Equal(19, Convert.ToInt32(CommonBLL.ExecuteSQL4Scalar("SELECT COUNT(*) FROM Order_Status")));
                 Assert.Equal(3, CommonBLL.ExecuteSQL4Dataset("SELECT Id FROM Order_Status WHERE GroupId=@G", new ParameterInfo("G", DbType.Int32, "3")).Tables[0].Rows.Count);
