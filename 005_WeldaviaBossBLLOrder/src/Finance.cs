@@ -102,9 +102,8 @@ namespace Weldavia.Boss.BLL.Order {
 
             #region 更新团款状态
 
-            // Only customer refunds update cost columns and commit; for any other toType only the
-            // balance record is written and the transaction is neither committed nor rolled back
-            // here.
+            // Only customer refunds update cost columns; for any other toType only the balance
+            // record is written and committed.
             if ( toType == (int)BalanceFromType.Customer ) {
                 string sql = "UPDATE Order_CustomerCosts SET HaveReturn=HaveReturn+@Amount,TotalAmount=TotalAmount-@Amount WHERE OrderId=@OrderId";
                 ParameterInfo[] parameters = new ParameterInfo[] {
@@ -123,6 +122,7 @@ namespace Weldavia.Boss.BLL.Order {
 
             #endregion
 
+            transaction.Commit();
             return msg;
         }
 
@@ -163,9 +163,13 @@ namespace Weldavia.Boss.BLL.Order {
             try {
                 CommonBLL.Add( transaction, "Order_ChargeOrders",dict );
             } catch ( Exception err ) {
-                // An insert failure only records the message; the cost updates below still run and
-                // a later error overwrites this message.
+                // An insert failure rolls back and stops before any cost changes.
                 msg = err.Message;
+                transaction.Rollback();
+            }
+
+            if ( !string.IsNullOrEmpty( msg ) ) {
+                return msg;
             }
             #endregion
 
@@ -315,16 +319,13 @@ namespace Weldavia.Boss.BLL.Order {
 
             #region 应收应付发票金额
 
-            // Customer invoices are matched on ParentOrderId and so update every cost row of the
-            // tour group; supplier invoices use OrderId.
-            string condition = "ParentOrderId";
+            // Customer and supplier invoices both update the cost row of the order itself.
             string table = "Order_CustomerCosts";
             // Any forType above the customer value counts as supplier.
             if ( forType > (int)BalanceFromType.Customer ) {
-                condition = "OrderId";
                 table = "Order_SupplierCosts";
             }
-            string sql = string.Format( "UPDATE {0} SET PayBill=PayBill+@Amount,LeftBill=LeftBill-@Amount WHERE {1}=@OrderId",table,condition);
+            string sql = string.Format( "UPDATE {0} SET PayBill=PayBill+@Amount,LeftBill=LeftBill-@Amount WHERE OrderId=@OrderId",table);
             ParameterInfo[] parameters = new ParameterInfo[] {
                 new ParameterInfo("Amount",DbType.Decimal,amount),
                 new ParameterInfo("OrderId",DbType.Int32,orderId.ToString())

@@ -138,6 +138,13 @@ namespace Weldavia.Boss.BLL.Order
                     return error;
                 }
 
+                error = AddNoncashes(transaction);
+                if (!string.IsNullOrEmpty(error))
+                {
+                    transaction.Rollback();
+                    return error;
+                }
+
                 error = CreateTasks(transaction);
                 if (!string.IsNullOrEmpty(error))
                 {
@@ -339,8 +346,8 @@ namespace Weldavia.Boss.BLL.Order
             foreach (var key in dic.Keys)
             {
                 var list1 = dic[key];
-                // TotalAmount adds FootPrice+AddPrice once per entry. For example, two entries of
-                // 100+10 give 220, whatever their quantities.
+                // TotalAmount adds (FootPrice+AddPrice)×Quantity per entry, as the customer cost
+                // does. For example, 100+10 with quantity 2 gives 220.
                 var line = new Line
                 {
                     OrderId = Order.Id,
@@ -351,7 +358,7 @@ namespace Weldavia.Boss.BLL.Order
                     ProductId = key,
                     ProductName = list1[0].NameCustomer,
                     Quantity = list1.Sum(p => p.Quantity),
-                    TotalAmount = list1.Sum(p => p.FootPrice + p.AddPrice),
+                    TotalAmount = list1.Sum(p => (p.FootPrice + p.AddPrice) * p.Quantity),
                 };
                 Lines.Add(line);
                 // Insert exceptions here are not turned into error strings, so they leave

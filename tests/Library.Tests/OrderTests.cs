@@ -68,9 +68,10 @@ namespace Library.Tests
                     new[] { cost.BaseAmount, cost.NoncashAmount, cost.ConcessAmount, cost.LeftAmount, cost.TotalAmount, cost.LeftBill });
 
                 var lines = OrderPersistence.Line.GetList(Of<Line>(l => l.OrderId == id));
-                Assert.Equal(new[] { 110m, 50m, 100m }, lines.OrderBy(l => l.ProductId).Select(l => l.TotalAmount));
+                Assert.Equal(new[] { 220m, 50m, 100m }, lines.OrderBy(l => l.ProductId).Select(l => l.TotalAmount));
                 Assert.Equal(2, OrderPersistence.Customer.GetList(Of<Customer>(c => c.OrderId == id)).Count);
                 Assert.Equal(40m, OrderPersistence.Concess.GetModel(Of<Concess>(c => c.OrderId == id)).Amount);
+                Assert.True(CommonBLL.Exists("Order_Concesses", "TicketNo='V1' AND NoncashTypeId=1 AND OrderId=" + id));
                 Assert.Equal("window seats", CommonBLL.GetModel("Order_Remarks", "Remark", "OrderId=" + id)["Remark"]);
                 Assert.True(CommonBLL.Exists("Order_ParamTours", "OrderId=" + id));
 
@@ -241,6 +242,8 @@ namespace Library.Tests
                 Assert.Equal((int)BalanceStatus.PartBalance, OrderPersistence.Order.GetModel(child).BalanceStatusId);
                 Assert.Null(InTransaction(t => Finance.Pay(t, child, 2, 1, 150)));
                 Assert.Equal((int)BalanceStatus.Balanced, OrderPersistence.Order.GetModel(child).BalanceStatusId);
+                Assert.Null(InTransaction(t => Finance.Return(t, child, 2, 1, 20)));
+                Assert.Equal(3, CommonBLL.GetList("Order_Balances", "Id", null, "OrderId=" + child).Count);
 
                 Assert.Equal("不存在编号为 -9 的订单！", InTransaction(t => Finance.Pay(t, -9, 1, 1, 10)));
                 Assert.Equal("不存在编号为 -9 的订单！", InTransaction(t => Finance.Bill(t, -9, 1, 10)));
@@ -271,8 +274,8 @@ namespace Library.Tests
 
                 OrderPersistence.CustomerCost.Add(new CustomerCost { OrderId = child, ParentOrderId = to, LeftBill = 100 });
                 Assert.Null(InTransaction(t => Finance.Bill(t, to, 1, 60)));
-                Assert.Equal(40m, OrderPersistence.CustomerCost.GetModel(Of<CustomerCost>(c => c.ParentOrderId == to)).LeftBill);
-                Assert.Equal(300m, OrderPersistence.CustomerCost.GetModel(Of<CustomerCost>(c => c.OrderId == to)).LeftBill);
+                Assert.Equal(100m, OrderPersistence.CustomerCost.GetModel(Of<CustomerCost>(c => c.ParentOrderId == to)).LeftBill);
+                Assert.Equal(240m, OrderPersistence.CustomerCost.GetModel(Of<CustomerCost>(c => c.OrderId == to)).LeftBill);
             }
         }
 
