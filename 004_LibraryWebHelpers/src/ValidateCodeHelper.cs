@@ -24,12 +24,11 @@ namespace Library.Web.Helpers
             // Routes to the validate action of the account controller; length is left out of the
             // query string when it is null.
             UrlHelper urlHelper = new UrlHelper(htmlHelper.ViewContext.RequestContext);
-            // The t value is always the same number, so the query string never changes between
-            // renders.
+            // The t value changes with each render, so the browser never shows a cached image.
             string url = urlHelper.Action("validate", "account", new
             {
                 length = length,
-                t = Math.Round(5.0)
+                t = DateTime.Now.Ticks
             });
             // With length 4 this gives "reloadVCode(this,4);", and without a length
             // "reloadVCode(this);"; the page must define reloadVCode.

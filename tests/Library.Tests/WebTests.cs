@@ -80,8 +80,8 @@ namespace Library.Tests
         {
             string[] ignored;
             string body = Get("/Home/Code", null, out ignored);
-            const string tag = "<img alt=\"点击更换图片\" class=\"vcode\" name=\"code\" onclick=\"reloadVCode(this,4);\" src=\"/account/validate?length=4&amp;t=5\" />";
-            Assert.Equal(2, body.Split(new[] { tag }, StringSplitOptions.None).Length - 1);
+            const string tag = "<img alt=\"点击更换图片\" class=\"vcode\" name=\"code\" onclick=\"reloadVCode\\(this,4\\);\" src=\"/account/validate\\?length=4&amp;t=[0-9]+\" />";
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(body, tag).Count);
         }
 
         [Fact]
