@@ -9,7 +9,8 @@ namespace Weldavia.Boss.BLL.Order
 {
     /// <summary>
     /// Base for creating an order. A parent order and its child orders, lines, customers,
-    /// discounts, remarks, parameters and workflow tasks are all written inside one transaction.
+    /// discounts, noncash payments, remarks, parameters and workflow tasks are all written inside
+    /// one transaction.
     /// Subclasses supply the parameter table through AddParams.
     /// </summary>
     public abstract class IntentOrder
