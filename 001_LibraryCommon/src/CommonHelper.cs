@@ -39,7 +39,7 @@ namespace Library.Common
         /// <summary>
         /// 图片文件后缀
         /// </summary>
-        private static readonly string[] _ImageExtedNames
+        private static readonly string[] _ImageExtendNames
             = new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" };
         /// <summary>
         /// 是否是图片类型的文件
@@ -50,7 +50,7 @@ namespace Library.Common
         {
             // The check ignores case, and the list entries include the leading dot, so callers
             // must pass ".png" rather than "png".
-            return _ImageExtedNames.Contains(extendName.ToLower());
+            return _ImageExtendNames.Contains(extendName.ToLower());
         } 
         #endregion
 

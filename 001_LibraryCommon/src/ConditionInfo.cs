@@ -109,8 +109,7 @@ namespace Library.Common
             if (condition == null) { return -1; }
             // Conditions sort by GroupOrder first, then by SortOrder inside a group. So (1,5)
             // comes before (2,0), and (1,2) before (1,5). Equal pairs give 0.
-            int n = GroupOrder;
-            int res = n.CompareTo(condition.GroupOrder);
+            int res = GroupOrder.CompareTo(condition.GroupOrder);
             if (res != 0) { return res; }
             return SortOrder.CompareTo(condition.SortOrder);
         }

@@ -49,14 +49,11 @@ namespace Library.Common
         public static string Decrypt(string input)
         {
             DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
-            int len;
-            len = input.Length / 2;
+            int len = input.Length / 2;
             byte[] inputBytes = new byte[len];
-            int x, i;
-            for (x = 0; x < len; x++)
+            for (int x = 0; x < len; x++)
             {
-                i = Convert.ToInt32(input.Substring(x * 2, 2), 16);
-                inputBytes[x] = (byte)i;
+                inputBytes[x] = (byte)Convert.ToInt32(input.Substring(x * 2, 2), 16);
 
             }
             provider.Key = _Key;
@@ -78,16 +75,14 @@ namespace Library.Common
         /// <returns></returns>
         public static string MD5Encrypt(string input)
         {
-            string EncryptResult = string.Empty;
             byte[] inputBytes = System.Text.Encoding.Default.GetBytes(input);
-            byte[] calTemp = MD5.Create().ComputeHash(inputBytes);
+            byte[] hashBytes = MD5.Create().ComputeHash(inputBytes);
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            for (int i = 0; i < calTemp.Length; i++)
+            for (int i = 0; i < hashBytes.Length; i++)
             {
-                sb.Append(calTemp[i].ToString("X2"));
+                sb.Append(hashBytes[i].ToString("X2"));
             }
-            EncryptResult = sb.ToString();
-            return EncryptResult;
+            return sb.ToString();
         }
 
         /// <summary>
@@ -97,16 +92,14 @@ namespace Library.Common
         /// <returns></returns>
         public static string MD5Encrypt(string input,string offset)
         {
-            string EncryptResult = string.Empty;
             byte[] inputBytes = System.Text.Encoding.Default.GetBytes(offset + input);
-            byte[] calTemp = MD5.Create().ComputeHash(inputBytes);
+            byte[] hashBytes = MD5.Create().ComputeHash(inputBytes);
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            for (int i = 0; i < calTemp.Length; i++)
+            for (int i = 0; i < hashBytes.Length; i++)
             {
-                sb.Append(calTemp[i].ToString("X2"));
+                sb.Append(hashBytes[i].ToString("X2"));
             }
-            EncryptResult = sb.ToString();
-            return EncryptResult;
+            return sb.ToString();
         }
         #endregion 
 

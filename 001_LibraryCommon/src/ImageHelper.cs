@@ -48,7 +48,7 @@ namespace Library.Common
                     break;
                 //指定高宽裁减（不变形） 
                 case "Cut":
-                    if ((double)originalImage.Width / (double)originalImage.Height > (double)towidth / (double)toheight)
+                    if ((double)originalImage.Width / originalImage.Height > (double)towidth / toheight)
                     {
                         oh = originalImage.Height;
                         ow = originalImage.Height * towidth / toheight;

@@ -55,10 +55,10 @@ namespace Library.Common
         #endregion
 
         #region 返回json
-        public static string Result(int i, string statusCode, string message, string url, string forwardConfirm)
+        public static string Result(int resultType, string statusCode, string message, string url, string forwardConfirm)
         {
             Dictionary<string, string> dic = null;
-            switch (i)
+            switch (resultType)
             {
                 //不操作
                 case (int)ResultType.Message:
@@ -217,15 +217,12 @@ namespace Library.Common
         /// <returns></returns>
         public static string getR(string controllers, string childFile,string menu, string page)
         {
-            string read = "";
-            string sql = "~/Views/{0}/{1}/{2}";
-            read = string.Format(sql, controllers, childFile, page);
+            string path = string.Format("~/Views/{0}/{1}/{2}", controllers, childFile, page);
             if (menu != "")
             {
-                sql = "~/Views/{0}/{1}/{2}/{3}";
-                read = string.Format(sql, controllers, childFile, menu, page);
+                path = string.Format("~/Views/{0}/{1}/{2}/{3}", controllers, childFile, menu, page);
             }
-            return read;
+            return path;
         }
         #endregion
     }

@@ -18,16 +18,16 @@ namespace Library.Common
         /// <returns></returns>
         public static T CreateObjectNoCache<T>(string AssemblyPath, string classNamespace) where T : class
         {
-            object objType = null;
+            object instance = null;
             try
             {
-                objType = System.Reflection.Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
+                instance = System.Reflection.Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
             }
             catch (System.Exception ex)
             {
                 throw new System.TypeLoadException(classNamespace + ", " + AssemblyPath, ex);
             }
-            return objType as T;
+            return instance as T;
         } 
         #endregion
 
@@ -41,20 +41,20 @@ namespace Library.Common
         /// <returns></returns>
         public static T CreateObject<T>(string AssemblyPath, string classNamespace) where T : class 
         {
-            object objType = DataCache.GetCache(classNamespace);
-            if (objType == null)
+            object instance = DataCache.GetCache(classNamespace);
+            if (instance == null)
             {
                 try
                 {
-                    objType = System.Reflection.Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
-                    DataCache.SetCache(classNamespace, objType);// 写入缓存 
+                    instance = System.Reflection.Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
+                    DataCache.SetCache(classNamespace, instance);// 写入缓存 
                 }
                 catch (System.Exception ex)
                 {
                     throw new System.TypeLoadException(classNamespace + ", " + AssemblyPath, ex);
                 }
             }
-            return objType as T;
+            return instance as T;
         } 
         #endregion
     }
