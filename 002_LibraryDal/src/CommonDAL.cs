@@ -243,15 +243,15 @@ namespace Library.Dal
                 return;
             }
 
-            int flag = 0;
+            int index = 0;
             foreach (ParameterInfo pi in pis)
             {
                 if (pi.Direction == ParameterDirection.Output || pi.Direction == ParameterDirection.InputOutput || pi.Direction == ParameterDirection.ReturnValue)
                 {
-                    pi.Value = sps[flag].Value;
+                    pi.Value = sps[index].Value;
                 }
 
-                flag++;
+                index++;
             }
         }
 
@@ -410,14 +410,14 @@ namespace Library.Dal
             parameters[6].Direction = ParameterDirection.Output;
             parameters[7].Direction = ParameterDirection.Output;
 
-            var exists = SqlHelper.ExecuteDataset(ConnectionString.Get(database),
+            var ds = SqlHelper.ExecuteDataset(ConnectionString.Get(database),
                                                             CommandType.StoredProcedure, "GetPagedResult",
                                                             parameters);
 
             pagedInfo.PageCount = Convert.ToInt32(parameters[6].Value);
             pagedInfo.RecordCount = Convert.ToInt32(parameters[7].Value);
 
-            return new PagedResult<DataSet>(pagedInfo, exists);
+            return new PagedResult<DataSet>(pagedInfo, ds);
         }
         #endregion
 
@@ -903,14 +903,14 @@ namespace Library.Dal
             parameters[6].Direction = ParameterDirection.Output;
             parameters[7].Direction = ParameterDirection.Output;
 
-            var exists = SqlHelper.ExecuteDataset(ToSqlTransaction(transaction),
+            var ds = SqlHelper.ExecuteDataset(ToSqlTransaction(transaction),
                                                             CommandType.StoredProcedure, "GetPagedResult",
                                                             parameters);
 
             pagedInfo.PageCount = Convert.ToInt32(parameters[6].Value);
             pagedInfo.RecordCount = Convert.ToInt32(parameters[7].Value);
 
-            return new PagedResult<DataSet>(pagedInfo, exists);
+            return new PagedResult<DataSet>(pagedInfo, ds);
         }
         #endregion
 
@@ -1257,7 +1257,7 @@ namespace Library.Dal
 
         #region 写入日志
         
-        private static string GetParamterValues(params SqlParameter[] parameters)
+        private static string GetParameterValues(params SqlParameter[] parameters)
         {
             if (parameters == null)
             {
@@ -1304,7 +1304,7 @@ namespace Library.Dal
 
             
             InsLogDal.InsertLog(user, CommonHelper.GetClientIpAddress(), table,
-                opStr, string.Format("SQL:{0},PARAMS:{1}", sql, GetParamterValues(parameters)));
+                opStr, string.Format("SQL:{0},PARAMS:{1}", sql, GetParameterValues(parameters)));
         }
 
         #endregion
