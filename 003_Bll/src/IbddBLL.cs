@@ -18,6 +18,6 @@ dr.Close();return val;}}public static string GetValue(int id,string valueNo){Dic
 // dictionary's enumeration order, which Dictionary does not promise after removals, so callers
 // should not rely on position.
 return null;}public static string[]GetValues(int id){Dictionary<string,object>dic=GetDictionary(id);if(dic==null){return null;}string[]keys={"Id","No","Name","Description","ParentId","ClassId"};foreach(string
-k in keys){dic.Remove(k);}List<string>vals=new List<string>();foreach(string k2 in dic.Keys){vals.Add(dic[k2].ToString());}return vals.ToArray();}public static string GetNameById(int id){string val=
+k in keys){dic.Remove(k);}List<string>vals=new List<string>();foreach(string valueNo in dic.Keys){vals.Add(dic[valueNo].ToString());}return vals.ToArray();}public static string GetNameById(int id){string val=
 null;List<ConditionInfo>cs=new List<ConditionInfo>();cs.Add(new ConditionInfo("Id",CompareType.Equal,id.ToString()));using(IDataReader dr=CommonBLL.GetReader(_TableName_IBDD,"Name",null,cs)){if(dr.Read())
 {val=dr["Name"].ToString();}dr.Close();}return val;}}}

@@ -76,14 +76,12 @@ namespace Library.Bll
         /// </summary>
         public static List<Dictionary<string, object>> GetList(Database database, string tableName, string selectColumns, string sortColumns, List<ConditionInfo> conditions)
         {
-            var r = GetReader(database, tableName, selectColumns, sortColumns, conditions);
-            return ConvertHelper.ReaderToDictionaryList(r);
+            return ConvertHelper.ReaderToDictionaryList(GetReader(database, tableName, selectColumns, sortColumns, conditions));
         }
 
         public static List<Dictionary<string, object>> GetList(Database database, string tableName, string selectColumns, string sortColumns, string conditions)
         {
-            var r = GetReader(database, tableName, selectColumns, sortColumns, conditions);
-            return ConvertHelper.ReaderToDictionaryList(r);
+            return ConvertHelper.ReaderToDictionaryList(GetReader(database, tableName, selectColumns, sortColumns, conditions));
         }
 
         /// <summary>
@@ -98,14 +96,12 @@ namespace Library.Bll
         {
             // The empty order string means no sorting is asked for. Only the dictionary that
             // ReaderToDictionary builds is returned.
-            var r = GetReader(database, tableName, selectColumns, string.Empty, conditions);
-            return ConvertHelper.ReaderToDictionary(r);
+            return ConvertHelper.ReaderToDictionary(GetReader(database, tableName, selectColumns, string.Empty, conditions));
         }
 
         public static Dictionary<string, object> GetModel(Database database, string tableName, string selectColumns, string conditions)
         {
-            var r = GetReader(database, tableName, selectColumns, string.Empty, conditions);
-            return ConvertHelper.ReaderToDictionary(r);
+            return ConvertHelper.ReaderToDictionary(GetReader(database, tableName, selectColumns, string.Empty, conditions));
         }
 
         /// <summary>
@@ -211,7 +207,7 @@ namespace Library.Bll
             // The log entry is written before the procedure runs. It is therefore recorded even
             // when the execution that follows throws. Keep this order if the log is meant to
             // record attempts.
-            InsLogBll.InsertLog(spName, "NonQuery", GetParamterValues(parameters));
+            InsLogBll.InsertLog(spName, "NonQuery", GetParameterValues(parameters));
             return CommonDAL.ExecuteSp4NonQuery(database, spName, parameters);
         }
 
@@ -234,7 +230,7 @@ namespace Library.Bll
         {
             // Raw SQL has no procedure name, so the first argument is empty. The command text and
             // the input parameter values are put together in the detail text instead.
-            InsLogBll.InsertLog("", "NonQuery", string.Format("SQL:{0},PARAMS:{1}", commandText, GetParamterValues(parameters)));
+            InsLogBll.InsertLog("", "NonQuery", string.Format("SQL:{0},PARAMS:{1}", commandText, GetParameterValues(parameters)));
             return CommonDAL.ExecuteSQL4NonQuery(database, commandText, parameters);
         }
 
@@ -399,12 +395,12 @@ namespace Library.Bll
         {
             // Each id is converted to a string once and shared by all rows. Any row that already
             // holds the audit keys makes Dictionary.Add throw.
-            object userId2 = userId.ToString();
-            object loginId2 = loginId.ToString();
+            object createUserId = userId.ToString();
+            object createLoginId = loginId.ToString();
             foreach (var model in data)
             {
-                model.Add("CreateUserId", userId2);
-                model.Add("CreateLoginId", loginId2);
+                model.Add("CreateUserId", createUserId);
+                model.Add("CreateLoginId", createLoginId);
             }
             return CommonDAL.Add(database, tableName, data);
         }
@@ -559,14 +555,12 @@ namespace Library.Bll
 
         public static List<Dictionary<string, object>> GetList(IDbTransaction transaction, string tableName, string selectColumns, string sortColumns, List<ConditionInfo> conditions)
         {
-            var r = GetReader(transaction, tableName, selectColumns, sortColumns, conditions);
-            return ConvertHelper.ReaderToDictionaryList(r);
+            return ConvertHelper.ReaderToDictionaryList(GetReader(transaction, tableName, selectColumns, sortColumns, conditions));
         }
 
         public static List<Dictionary<string, object>> GetList(IDbTransaction transaction, string tableName, string selectColumns, string sortColumns, string conditions)
         {
-            var r = GetReader(transaction, tableName, selectColumns, sortColumns, conditions);
-            return ConvertHelper.ReaderToDictionaryList(r);
+            return ConvertHelper.ReaderToDictionaryList(GetReader(transaction, tableName, selectColumns, sortColumns, conditions));
         }
 
         public static PagedResult<DataSet> GetPagedList(IDbTransaction transaction, string tableName, string selectColumns, string sortColumns, string conditions, PagedInfo pagedInfo)
@@ -576,14 +570,12 @@ namespace Library.Bll
 
         public static Dictionary<string, object> GetModel(IDbTransaction transaction, string tableName, string selectColumns, List<ConditionInfo> conditions)
         {
-            var r = GetReader(transaction, tableName, selectColumns, string.Empty, conditions);
-            return ConvertHelper.ReaderToDictionary(r);
+            return ConvertHelper.ReaderToDictionary(GetReader(transaction, tableName, selectColumns, string.Empty, conditions));
         }
 
         public static Dictionary<string, object> GetModel(IDbTransaction transaction, string tableName, string selectColumns, string conditions)
         {
-            var r = GetReader(transaction, tableName, selectColumns, string.Empty, conditions);
-            return ConvertHelper.ReaderToDictionary(r);
+            return ConvertHelper.ReaderToDictionary(GetReader(transaction, tableName, selectColumns, string.Empty, conditions));
         }
 
         /// <summary>
@@ -683,7 +675,7 @@ namespace Library.Bll
         {
             // Logged before execution, the same as the non-transactional overload. Whether the log
             // insert joins this transaction depends on InsLogBll, not on this call.
-            InsLogBll.InsertLog(spName, "NonQuery", GetParamterValues(parameters));
+            InsLogBll.InsertLog(spName, "NonQuery", GetParameterValues(parameters));
             return CommonDAL.ExecuteSp4NonQuery(transaction, spName, parameters);
         }
 
@@ -706,7 +698,7 @@ namespace Library.Bll
         {
             // Logged before execution, with the command text and input values. The procedure-name
             // argument is left empty, as in the non-transactional overload.
-            InsLogBll.InsertLog("", "NonQuery", string.Format("SQL:{0},PARAMS:{1}", commandText, GetParamterValues(parameters)));
+            InsLogBll.InsertLog("", "NonQuery", string.Format("SQL:{0},PARAMS:{1}", commandText, GetParameterValues(parameters)));
             return CommonDAL.ExecuteSQL4NonQuery(transaction, commandText, parameters);
         }
 
@@ -725,7 +717,7 @@ namespace Library.Bll
         /// and c=x (InputOutput) give "a=1,c=x". A null array and an empty array both give an empty
         /// string.
         /// </summary>
-        private static string GetParamterValues(params ParameterInfo[] parameters)
+        private static string GetParameterValues(params ParameterInfo[] parameters)
         {
             if (parameters == null) return string.Empty;
 

@@ -1,5 +1,5 @@
 namespace Library.Bll{public class Node:System.IComparable<Node>,System.Collections.Generic.IComparer<Node>{public WordObserver Observer{get;set;}public Node Next{get;set;}public int SpaceCount{get;set;}public int
-WordsCount{get;set;}public int UnLen{get;set;}public Node(WordObserver wb,Node n,int spaceCount,int wordsCount,int unLen){Observer=wb;Next=n;SpaceCount=spaceCount;WordsCount=wordsCount;UnLen=unLen;}public Node(){}
+WordsCount{get;set;}public int UnLen{get;set;}public Node(WordObserver observer,Node next,int spaceCount,int wordsCount,int unLen){Observer=observer;Next=next;SpaceCount=spaceCount;WordsCount=wordsCount;UnLen=unLen;}public Node(){}
 /// <summary>
 /// Sorts candidate splits with fewer gaps first, then more words, then fewer uncovered characters.
 /// For example, 1 gap, 3 words comes before 1 gap, 2 words, which comes before 2 gaps, 5 words.

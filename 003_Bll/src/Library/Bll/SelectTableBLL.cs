@@ -21,10 +21,10 @@ namespace Library.Bll
                 return dictionary[selectColumn.ToLower()].ToString();
             return "";
         }
-        public static string getNameById(int td, string id, string Val, string tableName, string selectColumn)
+        public static string getNameById(int database, string id, string Val, string tableName, string selectColumn)
         {
             string strWhere = string.Format("{0}.{1} = '{2}'", tableName, id, Val == null ? null : Val.Replace("'", "''"));
-            Dictionary<string, object> dictionary = CommonBLL.GetModel((Database)td, tableName, selectColumn, strWhere);
+            Dictionary<string, object> dictionary = CommonBLL.GetModel((Database)database, tableName, selectColumn, strWhere);
             if (dictionary != null)
                 return dictionary[selectColumn.ToLower()].ToString();
             return "";
@@ -143,8 +143,7 @@ namespace Library.Bll
         public static List<Dictionary<string, object>> getDest()
         {
             string strWhere = string.Format("isValid=1");
-            List<Dictionary<string, object>> list = CommonBLL.GetList("Dest_Destination", "id,destinationName as name", "id", strWhere);
-            return list;
+            return CommonBLL.GetList("Dest_Destination", "id,destinationName as name", "id", strWhere);
         }
 
         public static List<Dictionary<string, object>> getIBClass(string name)
@@ -157,22 +156,19 @@ namespace Library.Bll
         public static List<Dictionary<string, object>> getClubmed()
         {
             string strWhere = string.Format("isValid=1");
-            var list = CommonBLL.GetList("Clubmed_ResortInfo", "id,ResortName as name", "id", strWhere);
-            return list;
+            return CommonBLL.GetList("Clubmed_ResortInfo", "id,ResortName as name", "id", strWhere);
         }
 
         public static List<Dictionary<string, object>> getOilTan()
         {
             string strWhere = string.Format("isValid=1");
-            var list = CommonBLL.GetList("OilTan_Info", "id,OilTanName as name", "id", strWhere);
-            return list;
+            return CommonBLL.GetList("OilTan_Info", "id,OilTanName as name", "id", strWhere);
         }
 
         public static List<Dictionary<string, object>> getThemeType()
         {
             string strWhere = string.Format("isValid=1");
-            var list = CommonBLL.GetList(Database.OfflineWebsite,"Theme_Type", "id,title as name", "id", strWhere);
-            return list;
+            return CommonBLL.GetList(Database.OfflineWebsite,"Theme_Type", "id,title as name", "id", strWhere);
         }
 
         /// <summary>
@@ -180,9 +176,8 @@ namespace Library.Bll
         /// </summary>
         public static List<Dictionary<string, object>> getChildBypId(string ids, string tableName)
         {
-            string cloums = "*";
             string strWhere = string.Format("isValid = 1 and pId = '{0}'", ids == null ? null : ids.Replace("'", "''"));
-            return CommonBLL.GetList(tableName, cloums, string.Empty,strWhere);
+            return CommonBLL.GetList(tableName, "*", string.Empty,strWhere);
         }
 
         public static List<Dictionary<string, object>> ArrToList(string[] arr)
@@ -211,21 +206,21 @@ namespace Library.Bll
 
         public static string getChildDt(string name, string pId,string typecolumn,string val, string column)
         {
-            string strr = "";
+            string names = "";
             string strWhere = "isvalid = 1 and pid=" + Utils.StrToInt(pId, 0);
             if(typecolumn != "")
                 strWhere += string.Format(" and {0}={1}",typecolumn,Utils.StrToInt(val,0) );
-            List<Dictionary<string, object>> l = CommonBLL.GetList(name, "*", "id", strWhere);
-            foreach (var v in l)
+            List<Dictionary<string, object>> rows = CommonBLL.GetList(name, "*", "id", strWhere);
+            foreach (var row in rows)
             {
-                strr += v[column.ToLower()] + ",";
+                names += row[column.ToLower()] + ",";
             }
-            if (l.Count > 0)
+            if (rows.Count > 0)
             {
-                strr = Utils.ClearLastChar(strr);
+                names = Utils.ClearLastChar(names);
             }
 
-            return strr;
+            return names;
         }
 
         public static List<Dictionary<string, object>> getColumnByFile(string file)
