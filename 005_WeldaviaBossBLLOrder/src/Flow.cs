@@ -57,7 +57,7 @@ namespace Weldavia.Boss.BLL.Order
             // Writes the literal 6, which matches ActivityStatus.Cancel; keep the two in step if
             // the enum changes. This update runs outside any transaction and always reports
             // success.
-            model.Add("ActivityStatusId", "6");
+            model.Add("ActivityStatusId", ((int)ActivityStatus.Cancel).ToString());
 
             CommonBLL.Update("Order_Orders", model, new[] { "Id" });
 

@@ -179,11 +179,11 @@ namespace Weldavia.Boss.BLL.Order
             string error = null;
             Order.ParentId = 0;
             Order.No = CreateOrderNo();
-            Order.ActivityStatusId = 1;
-            Order.FinanceStatusId = 7;
-            Order.BalanceStatusId = 14;
-            Order.ContractStatusId = 11;
-            Order.SupplierStatusId = 18;
+            Order.ActivityStatusId = (int)ActivityStatus.Wait;
+            Order.FinanceStatusId = (int)FinaceStatus.NotPay;
+            Order.BalanceStatusId = (int)BalanceStatus.NotBalance;
+            Order.ContractStatusId = (int)ContractStatus.NotSign;
+            Order.SupplierStatusId = (int)SupplierStatus.False;
             int orderId = 0;
             try
             {
@@ -237,7 +237,7 @@ namespace Weldavia.Boss.BLL.Order
                 var isMulti = products.Count > 1;
                 // OrderCount on every child order holds the number of child orders created for
                 // this parent.
-                var tempOrder = new Order
+                var childOrder = new Order
                 {
                     ParentId = this.Order.Id,
                     No = null,
@@ -258,19 +258,19 @@ namespace Weldavia.Boss.BLL.Order
                     SaleChannelId = this.Order.SaleChannelId,
                     SaleChannelName = this.Order.SaleChannelName,
 
-                    ActivityStatusId = 1,
-                    FinanceStatusId = 7,
-                    ContractStatusId = 11,
-                    BalanceStatusId = 14,
-                    SupplierStatusId = 18,
+                    ActivityStatusId = (int)ActivityStatus.Wait,
+                    FinanceStatusId = (int)FinaceStatus.NotPay,
+                    ContractStatusId = (int)ContractStatus.NotSign,
+                    BalanceStatusId = (int)BalanceStatus.NotBalance,
+                    SupplierStatusId = (int)SupplierStatus.False,
 
                     ReturnDate = null,
                 };
-                int tempOrderId = 0;
+                int childOrderId = 0;
                 try
                 {
 
-                    tempOrderId = OrderPersistence.Order.Add(transaction, tempOrder);
+                    childOrderId = OrderPersistence.Order.Add(transaction, childOrder);
 
                 }
                 catch (Exception e)
@@ -288,7 +288,7 @@ namespace Weldavia.Boss.BLL.Order
                 // later, reassigns OrderId and ParentOrderId from the parent order.
                 for (int i = 0; i < products.Count; i++)
                 {
-                    products[i].OrderId = tempOrderId;
+                    products[i].OrderId = childOrderId;
                     products[i].ParentOrderId = Order.Id;
                 }
                 // The supplier amount is FootPrice times Quantity and leaves out AddPrice. For
@@ -298,7 +298,7 @@ namespace Weldavia.Boss.BLL.Order
 
                 var supplierCost = new SupplierCost
                 {
-                    OrderId = tempOrderId,
+                    OrderId = childOrderId,
                     ParentOrderId = Order.Id,
                     BaseAmount = amount,
                     CurrentAmount = amount,
@@ -346,7 +346,7 @@ namespace Weldavia.Boss.BLL.Order
 
             foreach (var key in dic.Keys)
             {
-                var list1 = dic[key];
+                var products = dic[key];
                 // TotalAmount adds (FootPrice+AddPrice)×Quantity per entry, as the customer cost
                 // does. For example, 100+10 with quantity 2 gives 220.
                 var line = new Line
@@ -354,12 +354,12 @@ namespace Weldavia.Boss.BLL.Order
                     OrderId = Order.Id,
                     ParentOrderId = Order.ParentId,
 
-                    CategoryId = list1[0].CategoryId,
-                    ProductTypeId = list1[0].ProductTypeId,
+                    CategoryId = products[0].CategoryId,
+                    ProductTypeId = products[0].ProductTypeId,
                     ProductId = key,
-                    ProductName = list1[0].NameCustomer,
-                    Quantity = list1.Sum(p => p.Quantity),
-                    TotalAmount = list1.Sum(p => (p.FootPrice + p.AddPrice) * p.Quantity),
+                    ProductName = products[0].NameCustomer,
+                    Quantity = products.Sum(p => p.Quantity),
+                    TotalAmount = products.Sum(p => (p.FootPrice + p.AddPrice) * p.Quantity),
                 };
                 Lines.Add(line);
                 // Insert exceptions here are not turned into error strings, so they leave
@@ -468,16 +468,16 @@ namespace Weldavia.Boss.BLL.Order
 
             if (Noncashes != null)
             {
-                noncashAmount = Noncashes.Sum(p => (decimal)p.Amount);
+                noncashAmount = Noncashes.Sum(p => p.Amount);
             }
             if (Concesses != null)
             {
-                concessAmount = Concesses.Sum(p => (decimal)p.Amount);
+                concessAmount = Concesses.Sum(p => p.Amount);
             }
 
             decimal leftAmount = amount - noncashAmount - concessAmount;
 
-            CustomerCost gustomerCost = new CustomerCost
+            return new CustomerCost
             {
                 OrderId = Order.Id,
                 ParentOrderId = 0,
@@ -497,7 +497,6 @@ namespace Weldavia.Boss.BLL.Order
                 LeftBill = leftAmount,
                 LatestPayDate = null,
             };
-            return gustomerCost;
         }
 
         protected virtual string CreateTasks(IDbTransaction transaction)

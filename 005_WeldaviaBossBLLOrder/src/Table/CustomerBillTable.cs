@@ -24,8 +24,7 @@ namespace Weldavia.Boss.BLL.Order.Table {
         /// null.
         /// </summary>
         public CustomerBill ToModel(IDataReader reader) {
-            CustomerBill model;
-            model = new CustomerBill {
+            CustomerBill model = new CustomerBill {
                 Id = Convert.ToInt32(reader["Id"]),
                 OrderId = Convert.ToInt32(reader["OrderId"]),
                 ParentOrderId = Convert.ToInt32(reader["ParentOrderId"]),

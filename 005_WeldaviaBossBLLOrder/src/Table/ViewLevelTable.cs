@@ -48,8 +48,6 @@ namespace Weldavia.Boss.BLL.Order.Table {
         /// <param name="reader">IDataReader</param>
         /// <returns>Model</returns>
         public ViewLevel ToModel(IDataReader reader) {
-            // The ViewTable instance is not used below.
-            ViewTable table = new ViewTable();
             // SortOrder is selected but not copied into the View object.
             ViewLevel model = new ViewLevel {
                 Id = Convert.ToInt32(reader["Id"]),
