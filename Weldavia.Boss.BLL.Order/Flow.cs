@@ -54,9 +54,7 @@ namespace Weldavia.Boss.BLL.Order
             Dictionary<string, object> model = new Dictionary<string, object>();
 
             model.Add("Id", orderId.ToString());
-            // Writes the literal 6, which matches ActivityStatus.Cancel; keep the two in step if
-            // the enum changes. This update runs outside any transaction and always reports
-            // success.
+            // This update runs outside any transaction and always reports success.
             model.Add("ActivityStatusId", ((int)ActivityStatus.Cancel).ToString());
 
             CommonBLL.Update("Order_Orders", model, new[] { "Id" });
